@@ -138,8 +138,8 @@ public class PCShares:System.Collections.IEnumerable
             result = WindowsAPI.NetShareEnum(pcname, _Level, ref bufPointer, -1, ref iRead, ref iTotal, ref Resume_Handle);
         }
 
-        // With no entries or a failed call, shi stays as it was, so Length reports 0 only if
-        // Create never filled it.
+        // With no entries or a failed call, no shares are left, so Length reports 0.
+        shi = null;
         if (result == 0 && iRead > 0)
         {
             shi = new SHARE_INFO_2[iRead];

@@ -40,11 +40,15 @@ public class NetworkTests
     }
 
     [Fact]
-    public void UnknownComputerHasNoShares()
+    public void ReusedPCSharesKeepsNoEarlierShares()
     {
         PCShares shares = new PCShares();
-        shares.Create("NOSUCH");
-        Assert.Equal(0, shares.Length);
-        Assert.Empty(shares);
+        shares.Create("ALPHA");
+        foreach (string pc in new[] { "GAMMA", "NOSUCH" })
+        {
+            shares.Create(pc);
+            Assert.Equal(0, shares.Length);
+            Assert.Empty(shares);
+        }
     }
 }
