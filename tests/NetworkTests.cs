@@ -36,7 +36,12 @@ public class NetworkTests
     {
         PCShares shares = new PCShares();
         shares.Create("BETA");
-        Assert.Equal(new[] { new SHARE_INFO_2 { shi2_netname = "Docs", shi2_type = 0, shi2_remark = "Documents" } }, shares.Cast<SHARE_INFO_2>());
+        SHARE_INFO_2[] expected =
+        {
+            new SHARE_INFO_2 { shi2_netname = "Docs", shi2_type = 0, shi2_remark = "Documents" },
+            new SHARE_INFO_2 { shi2_netname = "Fax", shi2_type = 1, shi2_remark = "Floor 2" },
+        };
+        Assert.Equal(expected, shares.Cast<SHARE_INFO_2>());
     }
 
     [Fact]
