@@ -23,7 +23,8 @@ typedef struct
 
 static void readnetwork(network *net)
 {
-    FILE *file = fopen(getenv("NETAPI32_NETWORK") ? getenv("NETAPI32_NETWORK") : "", "r");
+    const char *name = getenv("NETAPI32_NETWORK");
+    FILE *file = name ? fopen(name, "r") : NULL;
     char *save, *line;
     net->length = file ? fread(net->text, 1, sizeof net->text - 1, file) : 0;
     if (file)
