@@ -1,5 +1,4 @@
 using System.Linq;
-using SOLTATOR.Net;
 using SOLTATOR.Win32;
 using Xunit;
 
