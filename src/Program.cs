@@ -25,10 +25,10 @@ public class NetWorkPCs:System.Collections.IEnumerable
         WindowsAPI.NetServerEnum(serverName, servertype, ref bufPtr, prefmaxlen, ref entriesread, ref totalentries, resumehandle, null, ref retval);
         Type type = typeof(SERVER_INFO_100);
         int iSize = Marshal.SizeOf(type);
-        // The array is sized from totalentries, so Length and the indexer fail until Create has
+        // The array is sized from entriesread, so Length and the indexer fail until Create has
         // run.
-        pcNames = new string[totalentries];
-        for (int i = 0; i < totalentries; i++)
+        pcNames = new string[entriesread];
+        for (int i = 0; i < entriesread; i++)
         {
             
             // Entries lie back to back in one block, so entry i starts at i times the struct size;

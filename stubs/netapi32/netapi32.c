@@ -1,6 +1,6 @@
 /* Stand-in for Windows' Netapi32.dll: its NetServerEnum, NetShareEnum and NetApiBufferFree, serving
  * the network in the UTF-8 file named by NETAPI32_NETWORK, read at every call; a line each, tab-separated:
- *   PC  or  PC<TAB>admin (the caller is an administrator on it)
+ *   PC  or  PC<TAB>admin (the caller is an administrator on it)  or  PC<TAB>more (total only)
  *   PC<TAB>SHARE<TAB>TYPE<TAB>REMARK<TAB>PATH, a share of PC, TYPE in decimal
  * A result is one malloc'd block: the structs, then their UTF-16 strings. */
 #include <stdint.h>
@@ -87,13 +87,16 @@ uint32_t NetServerEnum(const WCHAR *servername, uint32_t level, uint8_t **bufptr
     readnetwork(&net);
     SERVER_INFO_100 *info = malloc(net.lines * sizeof *info + (net.length + 1) * sizeof(WCHAR));
     WCHAR *cursor = (WCHAR *)(info + net.lines);
-    uint32_t k = 0;
+    uint32_t k = 0, more = 0;
     for (int i = 0; i < net.lines; i++)
-        if (!net.field[i][2])
+        if (net.field[i][1] && !net.field[i][2] && !strcmp(net.field[i][1], "more"))
+            more++;
+        else if (!net.field[i][2])
             info[k++] = (SERVER_INFO_100){ 500, put(net.field[i][0], &cursor) };
     *bufptr = (uint8_t *)info;
-    *entriesread = *totalentries = k;
-    return 0;
+    *entriesread = k;
+    *totalentries = k + more;
+    return more ? 234 : 0;
 }
 
 uint32_t NetShareEnum(const WCHAR *servername, uint32_t level, uint8_t **bufptr, uint32_t prefmaxlen, uint32_t *entriesread,
