@@ -14,15 +14,15 @@ public class NetWorkPCs:System.Collections.IEnumerable
     public void Create()
     {
         string serverName = "";
-        int servertype = 100;
+        int level = 100;
         IntPtr bufPtr = new IntPtr();
         int prefmaxlen = -1;
         int entriesread = 0;
         int totalentries = 0;
-        int resumehandle = 3;
-        int retval = 0;
+        int servertype = 3;
+        int resumehandle = 0;
         // Level 100 asks for name-only entries, matching the SERVER_INFO_100 layout read below.
-        WindowsAPI.NetServerEnum(serverName, servertype, ref bufPtr, prefmaxlen, ref entriesread, ref totalentries, resumehandle, null, ref retval);
+        WindowsAPI.NetServerEnum(serverName, level, ref bufPtr, prefmaxlen, ref entriesread, ref totalentries, servertype, null, ref resumehandle);
         Type type = typeof(SERVER_INFO_100);
         int iSize = Marshal.SizeOf(type);
         // The array is sized from entriesread, so Length and the indexer fail until Create has
